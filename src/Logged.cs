@@ -16,6 +16,11 @@ public class Logged : MonoBehaviour{
     // Use this for initialization
     void Awake() {
 
+        // La partida guardada se carga una vez por ejecución, antes de leerla.
+        if (Game.current == null) {
+            SaveLoad.Load();
+        }
+
         // The server is asked only when a previous login is recorded; otherwise the initial panel
         // is shown.
         if (Game.current.infoUsuario.loginFacebook || Game.current.infoUsuario.loginNormal) {

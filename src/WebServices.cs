@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using Newtonsoft.Json;
 using System.Security.Cryptography;
 using System.Text;
-using UnityEngine.Networking;
 using System;
 
 public class WebServices : MonoBehaviour
