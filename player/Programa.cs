@@ -13,8 +13,10 @@ using UnityEngine.UI;
 
 public static class Programa
 {
-    // Fotogramas que faltan para leer la orden siguiente.
-    private static int espera;
+    // Fotogramas que faltan para leer la orden siguiente. Menu se carga en el primer fotograma y
+    // sus Start corren en el segundo: las órdenes empiezan después, como nada se pulsa en Unity
+    // antes de que arranque la escena.
+    private static int espera = 2;
 
     public static void Main()
     {

@@ -33,6 +33,7 @@ public class FirebaseManager : MonoBehaviour
     {
         Debug.Log("Recibido token de registro");
         tokenUsuario = token.Token;
+        Game.current.infoUsuario.token = token.Token;
     }
 
     public void OnMessageReceived(object sender, MessageReceivedEventArgs e)

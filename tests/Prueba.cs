@@ -41,7 +41,7 @@ public abstract class Prueba : IDisposable
         get { return salida.ToString(); }
     }
 
-    // Una ejecución nueva del arranque, que abre Menu.
+    // Una ejecución nueva del arranque, que abre Menu y corre su primer fotograma.
     protected void Arrancar()
     {
         foreach (GameObject objeto in Motor.objetos.ToArray())
@@ -52,7 +52,7 @@ public abstract class Prueba : IDisposable
         Time.timeScale = 1;
         AudioListener.volume = 1;
         SceneManager.LoadScene("Menu");
-        Motor.Fotograma();
+        Fotogramas(2);
     }
 
     protected void Servidor()
