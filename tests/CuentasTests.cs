@@ -125,8 +125,7 @@ public class CuentasTests : Prueba
         Orden("click BotonLoginFacebook");
         Hasta(() => Activo("panelJuego"));
 
-        Orden("click LogOut");
-        Motor.Fotograma();
+        Pulsar("LogOut");
         Assert.False(FB.IsLoggedIn);
         Assert.False(Activo("panelJuego"));
         Assert.True(Activo("panelInicial"));

@@ -10,13 +10,11 @@ public class InicioTests : Prueba
         Assert.Equal("Menu", Motor.escenaActual);
         Assert.True(Activo("panelInicial"));
 
-        Orden("click BotonInstrucciones");
-        Motor.Fotograma();
+        Pulsar("BotonInstrucciones");
         Assert.Equal("Instrucciones", Motor.escenaActual);
         Assert.Contains("banner hidden", Salida);
 
-        Orden("click BotonMenu");
-        Motor.Fotograma();
+        Pulsar("BotonMenu");
         Assert.Equal("Menu", Motor.escenaActual);
         Assert.True(Activo("panelInicial"));
     }

@@ -74,6 +74,13 @@ public abstract class Prueba : IDisposable
         }
     }
 
+    // Pulsa un botón y corre el fotograma en que hace efecto.
+    protected static void Pulsar(string metodo)
+    {
+        Orden("click " + metodo);
+        Motor.Fotograma();
+    }
+
     // Corre fotogramas hasta que se cumple la condición.
     protected static void Hasta(Func<bool> condicion)
     {
