@@ -74,10 +74,8 @@ public class CuentasTests : Prueba
     public void FacebookRegistraAlUsuarioNuevoDejaEntrarAlQueYaExisteYSinPerfilVuelveAlInicio()
     {
         Servidor();
-        Facebook("10", "Ana", "García");
         Arrancar();
-        Orden("click BotonLoginFacebook");
-        Hasta(() => Activo("panelJuego"));
+        EntrarConFacebook("10", "Ana", "García");
         Cuenta cuenta = Assert.Single(datos.cuentas);
         Assert.Equal("Ana García", cuenta.name);
         Assert.Equal(AccessToken.CurrentAccessToken.TokenString, cuenta.password);
@@ -120,10 +118,8 @@ public class CuentasTests : Prueba
     public void SalirBorraElAccesoGuardadoYCierraFacebook()
     {
         Servidor();
-        Facebook("10", "Ana", "García");
         Arrancar();
-        Orden("click BotonLoginFacebook");
-        Hasta(() => Activo("panelJuego"));
+        EntrarConFacebook("10", "Ana", "García");
 
         Pulsar("LogOut");
         Assert.False(FB.IsLoggedIn);

@@ -116,12 +116,30 @@ public abstract class Prueba : IDisposable
         Hasta(() => Activo("panelJuego"));
     }
 
+    // El usuario que entrará en el diálogo de Facebook.
     protected static void Facebook(string id, string nombre, string apellido)
     {
         Environment.SetEnvironmentVariable("FACEBOOK_ID", id);
         Environment.SetEnvironmentVariable("FACEBOOK_FIRST_NAME", nombre);
         Environment.SetEnvironmentVariable("FACEBOOK_LAST_NAME", apellido);
         Environment.SetEnvironmentVariable("FACEBOOK_EMAIL", id + "@facebook.example");
+    }
+
+    protected static void EntrarConFacebook(string id, string nombre, string apellido)
+    {
+        Facebook(id, nombre, apellido);
+        Orden("click BotonLoginFacebook");
+        Hasta(() => Activo("panelJuego"));
+    }
+
+    // Una cuenta del servidor con su mejor puntuación en el juego.
+    protected void Puntuacion(string nombre, string email, int puntos)
+    {
+        if (!datos.cuentas.Exists(c => c.email == email))
+        {
+            datos.cuentas.Add(new Cuenta { id = "c" + datos.cuentas.Count, email = email, name = nombre });
+        }
+        datos.mejores[(email, "4")] = puntos;
     }
 
     public void Dispose()
