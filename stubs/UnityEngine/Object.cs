@@ -134,11 +134,6 @@ namespace UnityEngine
             get { return gameObject.tag; }
         }
 
-        public T GetComponent<T>() where T : Component
-        {
-            return gameObject.GetComponent<T>();
-        }
-
         // Lo que el componente muestra en pantalla, o null si no muestra nada.
         internal virtual string Pantalla()
         {
