@@ -95,7 +95,7 @@ namespace Facebook.Unity
             var resultado = new Resultado();
             Estado estado = Leer();
             Perfil yo = estado.sesion;
-            if (!IsLoggedIn)
+            if (!IsInitialized || yo == null)
             {
                 resultado.Error = "No hay sesión de Facebook";
             }
