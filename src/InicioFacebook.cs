@@ -130,7 +130,7 @@ public class InicioFacebook : MonoBehaviour
             }
             else
             {
-                Debug.LogError("Hay algún error al crear usuario en Facebook. Error: " + facebookWWW.error);
+                Debug.LogError("Hay algún error al crear usuario en Facebook. Error: " + facebookWWW.text);
                 panelInicial.SetActive(true);
             }
         }
@@ -172,7 +172,7 @@ public class InicioFacebook : MonoBehaviour
         }
         else if (accesoWWW.text.Contains("ERROR"))
         {
-            Debug.LogError("Hay algún error al verificar el acceso del usuario. Error: " + accesoWWW.error);
+            Debug.LogError("Hay algún error al verificar el acceso del usuario. Error: " + accesoWWW.text);
             panelInicial.SetActive(true);
         }
         else if (accesoWWW.text.Contains("SUCCESS"))

@@ -197,6 +197,7 @@ public class Ranking : MonoBehaviour {
       } else {
 
         Debug.Log("Error al descargar el ranking");
+        panelError.SetActive(true);
       }
 
     } else {

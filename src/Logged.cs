@@ -63,11 +63,12 @@ public class Logged : MonoBehaviour{
         yield return accesoWWW;
 
         // An empty error means only that the HTTP call worked; the server's verdict is read from
-        // the body text, and a body with neither ERROR nor SUCCESS shows no panel.
+        // the body text: ERROR shows the initial panel, and a body with neither word shows no panel.
         if (string.IsNullOrEmpty(accesoWWW.error)) {
 
             if (accesoWWW.text.Contains("ERROR")) {
-                Debug.LogError("Hay algún error al verificar el acceso del usuario. Error: " + accesoWWW.error);
+                Debug.LogError("Hay algún error al verificar el acceso del usuario. Error: " + accesoWWW.text);
+                panelInicial.SetActive(true);
             } else if (accesoWWW.text.Contains("SUCCESS")) {
 
                 // Persists the verified login state.

@@ -103,6 +103,9 @@ public class RankingFinal : MonoBehaviour {
             panelFacebook.SetActive(true);
           }
         }
+      } else {
+
+        panelError.SetActive(true);
       }
 
     } else {
@@ -117,7 +120,7 @@ public class RankingFinal : MonoBehaviour {
 
   /// <summary>
   /// Requests publish permission; on success the callback posts the score from the last upload
-  /// response.
+  /// response, if that upload succeeded.
   /// </summary>
   public void LogInFace() {
 
@@ -130,7 +133,7 @@ public class RankingFinal : MonoBehaviour {
   //Cuando se inicia sesión
   void FacebookCallback(ILoginResult result) {
 
-    if (result.Error == null) {
+    if (result.Error == null && respuestaSubirPuntuacion != null) {
 
 
       var scoreData = new Dictionary<string, string>();

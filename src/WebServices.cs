@@ -132,7 +132,7 @@ public class WebServices : MonoBehaviour
             }
             else
             {
-                Debug.LogError("Hay algún error al crear usuario. Error: " + registrarWWW.error);
+                Debug.LogError("Hay algún error al crear usuario. Error: " + registrarWWW.text);
                 panelRegistro.SetActive(true);
                 panelInfoErronea.SetActive(true);
             }
@@ -177,7 +177,7 @@ public class WebServices : MonoBehaviour
         }
         else if (verificarWWW.text.Contains("ERROR"))
         {
-            Debug.LogError("Hay algún error al verificar usuario. Error: " + verificarWWW.error);
+            Debug.LogError("Hay algún error al verificar usuario. Error: " + verificarWWW.text);
             panelLogin.SetActive(true);
             panelUsuarioErroneo.SetActive(true);
         }
@@ -214,7 +214,8 @@ public class WebServices : MonoBehaviour
         }
         else if (accesoWWW.text.Contains("ERROR"))
         {
-            Debug.LogError("Hay algún error al verificar el acceso del usuario. Error: " + accesoWWW.error);
+            Debug.LogError("Hay algún error al verificar el acceso del usuario. Error: " + accesoWWW.text);
+            panelInicio.SetActive(true);
         }
         else if (accesoWWW.text.Contains("SUCCESS"))
         {

@@ -68,6 +68,14 @@ public class CuentasTests : Prueba
         Hasta(() => Activo("panelJuego"));
         Assert.Equal("Ana", Game.current.infoUsuario.nombre);
         Assert.True(Game.current.infoUsuario.loginNormal);
+
+        Orden("click LogOut");
+        Motor.Buscar("panelInicial").SetActive(false);
+        Parar();
+        Servidor("log-user-access", "{\"code\":\"ERROR\",\"data\":\"Acceso denegado\"}");
+        Orden("click BotonLogin");
+        Hasta(() => Activo("panelInicial"));
+        Assert.False(Activo("panelJuego"));
     }
 
     [Fact]
@@ -112,6 +120,11 @@ public class CuentasTests : Prueba
         Servidor();
         Orden("click ReintentarConexion");
         Hasta(() => Activo("panelJuego"));
+
+        datos.cuentas[0].password = "cambiada";
+        Arrancar();
+        Hasta(() => Activo("panelInicial"));
+        Assert.Contains("Error: {\"code\":\"ERROR\"", Salida);
     }
 
     [Fact]

@@ -6,6 +6,7 @@ using System.Net.Sockets;
 using System.Threading;
 using Backend;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -55,9 +56,11 @@ public abstract class Prueba : IDisposable
         Fotogramas(2);
     }
 
-    protected void Servidor()
+    // Si se nombra un servicio, ese contesta siempre el cuerpo dado.
+    protected void Servidor(string servicio = null, string cuerpo = null)
     {
         servidor = Backend.Servidor.Crear(direccion, datos);
+        servidor.Use((contexto, siguiente) => servicio != null && contexto.Request.Path == "/webservice.php/" + servicio ? contexto.Response.WriteAsync(cuerpo) : siguiente(contexto));
         servidor.StartAsync().Wait();
     }
 

@@ -31,6 +31,11 @@ public class RankingTests : Prueba
         Parar();
         Pulsar("BotonGeneral");
         Hasta(() => Activo("panelError"));
+
+        Motor.Buscar("panelError").SetActive(false);
+        Servidor("mole-game-ranking", "{\"code\":\"ERROR\"}");
+        Pulsar("BotonGeneral");
+        Hasta(() => Activo("panelError"));
     }
 
     [Fact]
