@@ -60,7 +60,10 @@ public abstract class Prueba : IDisposable
     protected void Servidor(string servicio = null, string cuerpo = null)
     {
         servidor = Backend.Servidor.Crear(direccion, datos);
-        servidor.Use((contexto, siguiente) => servicio != null && contexto.Request.Path == "/webservice.php/" + servicio ? contexto.Response.WriteAsync(cuerpo) : siguiente(contexto));
+        if (servicio != null)
+        {
+            servidor.Use((contexto, siguiente) => contexto.Request.Path == "/webservice.php/" + servicio ? contexto.Response.WriteAsync(cuerpo) : siguiente(contexto));
+        }
         servidor.StartAsync().Wait();
     }
 
