@@ -34,7 +34,7 @@ public class UsuarioRanking {
 public class ArrayPuntuaciones {
 
   //Array que contendrá los usuarios a mostrar.
-  public static System.Collections.Generic.List<UsuarioRanking> usuariosMostrar = new System.Collections.Generic.List<UsuarioRanking>();
+  public static List<UsuarioRanking> usuariosMostrar = new List<UsuarioRanking>();
 
 }
 
@@ -56,7 +56,7 @@ public class RespuestaTopRanking {
 }
 
 public class DatosRespuestaTopRanking {
-  public System.Collections.Generic.List<PuntuacionTopDatosRespuesta> scores;
+  public List<PuntuacionTopDatosRespuesta> scores;
   
 }
 
@@ -87,8 +87,8 @@ public class RespuestaSubirPuntuacion {
 public class DatosRespuestaSubirPuntuacion {
   public int position;
   public string user_score;
-  public System.Collections.Generic.List<DatosRespuestaPuntuacion> scores_above;
-  public System.Collections.Generic.List<DatosRespuestaPuntuacion> scores_below;
+  public List<DatosRespuestaPuntuacion> scores_above;
+  public List<DatosRespuestaPuntuacion> scores_below;
 }
 
 public class DatosRespuestaPuntuacion {

@@ -112,7 +112,7 @@ public class WebServices : MonoBehaviour
             firebase_token = Game.current.infoUsuario.token
         };
 
-        string requestJsonString = Newtonsoft.Json.JsonConvert.SerializeObject(usuarioNormal);
+        string requestJsonString = JsonConvert.SerializeObject(usuarioNormal);
         UTF8Encoding encoding = new UTF8Encoding();
         WWW registrarWWW = new WWW("https://backend.example/webservice.php/register-user", encoding.GetBytes(requestJsonString));
         yield return registrarWWW;
